@@ -1,0 +1,66 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace ZalneLia.SerialEssence
+{
+    public class SaveLoadBehavior : MonoBehaviour
+    {
+        private static object _syncRoot = new object();
+        public static volatile SaveLoadBehavior shared;
+
+        public bool shouldAutoload;
+
+        public string saveName = "save.dat";
+
+        private void Awake()
+        {
+            lock (_syncRoot)
+            {
+                if (shared == null)
+                {
+                    shared = this;
+                    DontDestroyOnLoad(this);
+                }
+                else
+                {
+                    Destroy(this);
+                }
+            }
+        }
+
+        void Start()
+        {
+            SceneManager.sceneLoaded += SceneManagerOnSceneLoaded;
+        }
+
+        private void SceneManagerOnSceneLoaded(Scene arg0, LoadSceneMode loadSceneMode)
+        {
+            if (shouldAutoload)
+            {
+                shouldAutoload = false;
+                Load();
+            }
+        }
+
+        public void Save()
+        {
+            Time.timeScale = 0;
+            Serializer.Serialize(saveName);
+            Time.timeScale = 1;
+        }
+
+        public void Load()
+        {
+            Time.timeScale = 0;
+            Serializer.DeSerialize(saveName);
+            Time.timeScale = 1;
+        }
+
+        public bool HasSave()
+        {
+            var filePath = Path.Combine(Application.persistentDataPath, saveName);
+            return File.Exists(filePath);
+        }
+    }
+}
