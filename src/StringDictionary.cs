@@ -10,4 +10,15 @@ namespace ZalneLia {
 	/// </summary>
 	[Serializable]
 	public class StringDictionary: Dictionary<string, string> {}
+
+	public interface IDataSource<T>
+	{
+		IEnumerable<T> EnumerableData();
+	}
+
+	public interface ISelectable
+	{
+		void Select(Vector3 point);
+		void Deselect(Vector3 point);
+	}
 }

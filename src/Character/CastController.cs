@@ -10,6 +10,8 @@ using UnityEngine;
 
 namespace ZalneLia.Character
 {
+	public delegate void ActorsChangedEventHandler(int numberOfActors);
+
 	public class CastController : Eidolon, IDataSource<Actor>
 	{
 		private static readonly object SyncRoot = new System.Object();

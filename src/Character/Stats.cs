@@ -3,6 +3,12 @@ using UnityEngine;
 
 namespace ZalneLia.Character
 {
+	public enum StatTypes
+	{
+		Stamina,
+		Happyness
+	}
+
 	[Serializable]
 	public class Stats
 	{

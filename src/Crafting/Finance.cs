@@ -4,6 +4,9 @@ using ZalneLia.SerialEssence;
 
 namespace ZalneLia.Crafting
 {
+    public delegate void NoFundsHandler();
+    public delegate void FundsChangedHandler(int cash);
+
     /// <summary>
     /// Cash is static and shared game-wide. The instance only seeds the starting amount and saves
     /// or loads the state.

@@ -5,6 +5,12 @@ using UnityEngine;
 
 namespace ZalneLia.SerialEssence
 {
+    public interface IAspect
+    {
+        Dictionary<string, string> ToAspectDictionary();
+        void FromAspectDictionary(Dictionary<string, string> aspectDictionary);
+    }
+
     public class Eidolon : MonoBehaviour, IAspect
     {
         public bool remainOnLoad;

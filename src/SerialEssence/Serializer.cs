@@ -9,6 +9,11 @@ using UnityEngine;
 
 namespace ZalneLia.SerialEssence
 {
+    public interface IUnitySerializationSurrogate : ISerializationSurrogate
+    {
+        Type Target { get; }
+    }
+
     public static class Serializer
     {
         public static Dictionary<Guid, Eidolon> entityCache;

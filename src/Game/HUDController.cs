@@ -1,0 +1,61 @@
+using ZalneLia.Character;
+using ZalneLia.Crafting;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ZalneLia.Game
+{
+    /// <summary>
+    /// Shows the cash and the number of actors, and a notice when the funds run out.
+    /// </summary>
+    public class HUDController : MonoBehaviour
+    {
+        public Text cashText;
+        public Text actorsText;
+        public GameObject noFundsNotice;
+
+        void OnEnable()
+        {
+            Finance.FundsChangedEvent += ShowCash;
+            Finance.NoFundsEvent += ShowNoFunds;
+            CastController.NumberOfActorsChanged += ShowActors;
+        }
+
+        void OnDisable()
+        {
+            Finance.FundsChangedEvent -= ShowCash;
+            Finance.NoFundsEvent -= ShowNoFunds;
+            CastController.NumberOfActorsChanged -= ShowActors;
+        }
+
+        // The events fire only on changes, so the values at start are shown here.
+        void Start()
+        {
+            ShowCash(Finance.Cash);
+            if (Finance.Cash <= 0)
+            {
+                ShowNoFunds();
+            }
+            ShowActors(CastController.NumberOfActors);
+        }
+
+        void ShowCash(int cash)
+        {
+            cashText.text = "¥ " + cash;
+            if (cash > 0)
+            {
+                noFundsNotice.SetActive(false);
+            }
+        }
+
+        void ShowNoFunds()
+        {
+            noFundsNotice.SetActive(true);
+        }
+
+        void ShowActors(int numberOfActors)
+        {
+            actorsText.text = numberOfActors.ToString();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using ZalneLia.Crafting;
+
+namespace ZalneLia.Objectives
+{
+    /// <summary>
+    /// What a purchase or an objective grants.
+    /// </summary>
+    [Serializable]
+    public class Reward
+    {
+        public int cash;
+
+        public void ActivateReward()
+        {
+            // A reward without cash leaves the funds and their events alone.
+            if (cash != 0)
+            {
+                Finance.Cash += cash;
+            }
+        }
+    }
+}
