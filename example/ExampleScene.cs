@@ -286,8 +286,9 @@ namespace ZalneLia.Example
             economy = finder.gameObject.AddComponent<Economy>();
             economy.transportPrefab = transportPrefab;
             economy.deliveryPosition = new Vector2Int(0, 10);
-            saveLoad = finder.gameObject.AddComponent<SaveLoadBehavior>();
-            saveLoad.saveName = saveName;
+            // It keeps itself across scene loads; a later scene's copy gives way to it.
+            var saveLoader = Inactive<SaveLoadBehavior>("SaveLoad");
+            saveLoader.saveName = saveName;
 
             finance = Singleton<Finance>("Finance", "6c0c64a5-3c0a-4f61-9a3c-9d3f3f1b2a01");
             finance.startingCash = 1000;
@@ -340,11 +341,13 @@ namespace ZalneLia.Example
 
             // Activated in the scene's order: the game's singletons wake before the panels that
             // read them.
-            foreach (Component component in new Component[] { camera, ground, finder, finance, cast, personnelFiles, buildingRoot, hud,
+            foreach (Component component in new Component[] { camera, ground, finder, saveLoader, finance, cast, personnelFiles, buildingRoot, hud,
                 buildList, buildingPanel, craftingPanel, hireList, personnelList, iap, productList })
             {
                 component.gameObject.SetActive(true);
             }
+            saveLoad = SaveLoadBehavior.shared;
+            saveLoad.saveName = saveName;
         }
     }
 }

@@ -29,7 +29,7 @@ namespace ZalneLia.AStar
         {
             var key = (from.x, from.y, to.x, to.y);
             AStarPath path;
-            if (_cache.TryGetValue(key, out path) && StillFree(path))
+            if (_cache.TryGetValue(key, out path))
             { return path; }
 
             // The start may be occupied (e.g. inside a building); the goal must be free.
@@ -78,17 +78,6 @@ namespace ZalneLia.AStar
             }
 
             return null;
-        }
-
-        // A cached path is reused only while its cells after the start are still free.
-        bool StillFree(AStarPath path)
-        {
-            for (int i = 1; i < path.Count; i++)
-            {
-                if (!grid.IsFree(path[i]))
-                { return false; }
-            }
-            return true;
         }
     }
 }

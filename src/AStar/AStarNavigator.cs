@@ -54,13 +54,14 @@ namespace ZalneLia.AStar
             {
                 Vector3 target = grid.GlobalPosition(currentPath[currentWaypointIndex]);
                 float d = Vector3.Distance(pos, target);
-                if (d > left)
+                // Small tolerance absorbs float drift at waypoints.
+                if (d > left + 1e-4f)
                 {
                     pos = Vector3.MoveTowards(pos, target, left);
                     break;
                 }
                 pos = target;
-                left -= d;
+                left = Math.Max(0f, left - d);
                 currentWaypointIndex++;
             }
             transform.position = pos;

@@ -146,7 +146,16 @@ namespace ZalneLia.Buildings
 				foreach (Actor worker in workers)
 				{
 					if (worker != null)
-					{ worker.LeaveJob(); }
+					{
+						worker.LeaveJob();
+						// A worker inside steps out: left in a sold building it stays hidden and,
+						// in a rest building, never looks for rest again.
+						if (worker.insideBuilding == this)
+						{
+							worker.insideBuilding = null;
+							worker.EnableRender();
+						}
+					}
 				}
 				Finance.Cash += cost / 2;
 			}

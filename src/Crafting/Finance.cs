@@ -28,6 +28,8 @@ namespace ZalneLia.Crafting
         {
             cash = startingCash;
             maxCash = cash;
+            // Nothing is pending in a new scene: a stale amount would be refunded on the next load.
+            pending = 0;
         }
 
         public static int Cash

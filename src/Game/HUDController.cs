@@ -28,8 +28,9 @@ namespace ZalneLia.Game
             CastController.NumberOfActorsChanged -= ShowActors;
         }
 
-        // The events fire only on changes, so the values at start are shown here.
-        void Start()
+        // The events fire only on changes, and a save loaded in play sets the cash without them,
+        // so the values are shown here each frame too.
+        void Update()
         {
             ShowCash(Finance.Cash);
             if (Finance.Cash <= 0)

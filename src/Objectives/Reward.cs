@@ -13,11 +13,7 @@ namespace ZalneLia.Objectives
 
         public void ActivateReward()
         {
-            // A reward without cash leaves the funds and their events alone.
-            if (cash != 0)
-            {
-                Finance.Cash += cash;
-            }
+            Finance.Cash += cash;
         }
     }
 }

@@ -87,8 +87,6 @@ namespace ZalneLia.SerialEssence
                 return;
             }
 
-            ClearEntities();
-
             IFormatter formatter = new BinaryFormatter();
             formatter.Binder = new SaveDataBinder();
 
@@ -99,6 +97,8 @@ namespace ZalneLia.SerialEssence
                 {
                     throw new SerializationException($"unable to open file: {filename}");
                 }
+
+                ClearEntities();
 
                 entityCache = new Dictionary<Guid, Eidolon>();
                 var entities = CollectEntities();

@@ -9,8 +9,6 @@ namespace ZalneLia.Timing
     {
         public int tick;
 
-        public TickEventArgs() { }
-
         public TickEventArgs(int tick)
         {
             this.tick = tick;

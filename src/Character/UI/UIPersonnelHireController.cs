@@ -68,6 +68,8 @@ namespace ZalneLia.Character.UI
             Actor actor = spawnedObject.GetComponent<Actor>();
             actor.givenName = data.givenName;
             actor.experience.Level = data.level;
+            // Stat maxima follow the level from the start, not from the first experience gained.
+            actor.RecalculateExp(0);
 
             PersonnelFiles.shared.RemoveFromFile(data.identifier);
         }
