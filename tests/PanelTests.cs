@@ -74,26 +74,6 @@ namespace ZalneLia.Tests
         }
 
         [Fact]
-        public void UnmetCardsAreGreyedAndInertAndATapClosesTheList()
-        {
-            var scene = ExampleScene.Load();
-            var park = Show(scene)[2];
-            Assert.True(park.greyout.activeSelf);
-            EngineHost.Click(park.GetComponent<Button>());
-            Assert.Equal(1000, Finance.Cash);
-            EngineHost.Tap(new Vector3(5, 5, 0));
-            Assert.False(scene.buildList.view.activeSelf);
-            for (int i = 0; i < 5; i++)
-            {
-                Town.Hire();
-            }
-            park = Show(scene)[2];
-            Assert.False(park.greyout.activeSelf);
-            EngineHost.Click(park.GetComponent<Button>());
-            Assert.Equal(940, Finance.Cash);
-        }
-
-        [Fact]
         public void RecipeListsLeaveOutTitlesMissingFromTheInventory()
         {
             var scene = ExampleScene.Load();

@@ -124,35 +124,6 @@ namespace UnityEngine
         public string fileName;
         public string menuName;
     }
-
-    // Inspector-only attributes: nothing to do outside the editor.
-    public sealed class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header)
-        {
-        }
-    }
-
-    public sealed class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string tooltip)
-        {
-        }
-    }
-
-    public sealed class RangeAttribute : Attribute
-    {
-        public RangeAttribute(float min, float max)
-        {
-        }
-    }
-
-    public sealed class TextAreaAttribute : Attribute
-    {
-        public TextAreaAttribute(int minLines = 3, int maxLines = 3)
-        {
-        }
-    }
 }
 
 namespace UnityEngine.Assertions
