@@ -244,11 +244,20 @@ namespace ZalneLia.Example
             return go.AddComponent<T>();
         }
 
+        /// <summary>
+        /// A panel whose view is a child, so the panel hears taps while its view is hidden.
+        /// </summary>
+        static T Panel<T>(string name) where T : UIController
+        {
+            var panel = Inactive<T>(name);
+            panel.view = new GameObject(name + "View");
+            panel.view.transform.SetParent(panel.transform);
+            return panel;
+        }
+
         static T List<T, TItem>(string name, GameObject cellPrefab, Transform parent = null) where T : UIListController<TItem>
         {
-            var list = Inactive<T>(name);
-            list.view = new GameObject(name + "View");
-            list.view.transform.SetParent(list.transform);
+            var list = Panel<T>(name);
             list.content = list.view.transform;
             list.cellPrefab = cellPrefab;
             if (parent != null)
@@ -312,16 +321,12 @@ namespace ZalneLia.Example
             buildList = List<UIBuildingListController, BuildingCard>("BuildList", buildItemPrefab);
             buildList.buildingDeck = buildings;
 
-            buildingPanel = Inactive<UIBuildingController>("BuildingPanel");
-            buildingPanel.view = new GameObject("BuildingPanelView");
-            buildingPanel.view.transform.SetParent(buildingPanel.transform);
+            buildingPanel = Panel<UIBuildingController>("BuildingPanel");
             buildingPanel.titleText = Localized(buildingPanel.view, "Title").GetComponent<Text>();
             buildingPanel.sellButton = Child<Button>(buildingPanel.view, "Sell");
             buildingPanel.actorList = List<UIActorList, int>("Workers", actorIconPrefab, buildingPanel.view.transform);
 
-            craftingPanel = Inactive<UICraftingBuildingController>("CraftingPanel");
-            craftingPanel.view = new GameObject("CraftingPanelView");
-            craftingPanel.view.transform.SetParent(craftingPanel.transform);
+            craftingPanel = Panel<UICraftingBuildingController>("CraftingPanel");
             craftingPanel.titleText = Localized(craftingPanel.view, "Title").GetComponent<Text>();
             craftingPanel.sellButton = Child<Button>(craftingPanel.view, "Sell");
             craftingPanel.inputItemList = List<RecipeItemList, Commodity>("Inputs", recipeItemPrefab, craftingPanel.view.transform);
