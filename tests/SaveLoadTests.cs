@@ -118,6 +118,21 @@ namespace ZalneLia.Tests
         }
 
         [Fact]
+        public void AKeptEntityInactiveAtLoadIsSkippedAndTheRestLoads()
+        {
+            var scene = ExampleScene.Load("saveload-inactive.dat");
+            Town.Hire();
+            int cash = Finance.Cash;
+            scene.saveLoad.Save();
+            Finance.Cash = 3;
+            // The cast is kept on load; inactive, it and the hired actor's parent are missing from the load.
+            CastController.Shared.gameObject.SetActive(false);
+            scene.saveLoad.Load();
+            FreshPath("saveload-inactive.dat");
+            Assert.Equal(cash, Finance.Cash);
+        }
+
+        [Fact]
         public void SurrogatesCarryEngineValues()
         {
             var scene = ExampleScene.Load();

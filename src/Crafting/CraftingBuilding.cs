@@ -72,14 +72,14 @@ namespace ZalneLia.Crafting
             }
 
             CharacterEntity transport;
-            // The amount requested is amount * processes.Length * 2. For example, 3 per batch with
-            // 2 processes requests 12.
+            // The first request is amount * processes.Length * 2. For example, 3 per batch with
+            // 2 processes requests 12, then 6.
             int requestAmount = processes.Length * 2;
-            // Makes up to processes.Length attempts and records only the first transport that
-            // received goods.
+            // Makes up to processes.Length attempts, each two batches smaller, and records only the
+            // first transport that received goods.
             for (int i = requestAmount; i > 0; i -= 2)
             {
-                int amountReceived = Economy.shared.RequestCommodity(title, deck, amount * processes.Length * 2, this, out transport);
+                int amountReceived = Economy.shared.RequestCommodity(title, deck, amount * i, this, out transport);
                 if (amountReceived > 0)
                 {
                     _deliveries.Add(title, transport);

@@ -49,9 +49,11 @@ namespace ZalneLia.SerialEssence
         public virtual void FromAspectDictionarySecondPass(Dictionary<string, string> dictionary)
         {
             string parentIdDisplay;
-            if (dictionary.TryGetValue("transform__parent__id", out parentIdDisplay))
+            Eidolon parent;
+            if (dictionary.TryGetValue("transform__parent__id", out parentIdDisplay)
+                && Serializer.entityCache.TryGetValue(new Guid(parentIdDisplay), out parent))
             {
-                transform.parent = Serializer.entityCache[new Guid(parentIdDisplay)].transform;
+                transform.parent = parent.transform;
             }
         }
 

@@ -45,16 +45,23 @@ namespace ZalneLia.SerialEssence
 
         public void Save()
         {
+            float timeScale = Time.timeScale;
             Time.timeScale = 0;
             Serializer.Serialize(saveName);
-            Time.timeScale = 1;
+            Time.timeScale = timeScale;
         }
 
         public void Load()
         {
             Time.timeScale = 0;
-            Serializer.DeSerialize(saveName);
-            Time.timeScale = 1;
+            try
+            {
+                Serializer.DeSerialize(saveName);
+            }
+            finally
+            {
+                Time.timeScale = 1;
+            }
         }
 
         public bool HasSave()

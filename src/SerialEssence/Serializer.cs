@@ -250,8 +250,11 @@ namespace ZalneLia.SerialEssence
             {
                 return;
             }
-            var entity = entityCache[new Guid(dictionary["id"])];
-            entity.FromAspectDictionarySecondPass(dictionary);
+            // An entity missing from the cache was logged by the first pass and is skipped.
+            if (entityCache.TryGetValue(new Guid(dictionary["id"]), out var entity))
+            {
+                entity.FromAspectDictionarySecondPass(dictionary);
+            }
         }
 
         private static void DictionaryToEntityThirdPass(Dictionary<string, string> dictionary)
@@ -261,8 +264,10 @@ namespace ZalneLia.SerialEssence
                 return;
             }
 
-            var entity = entityCache[new Guid(dictionary["id"])];
-            entity.FromAspectDictionary(dictionary);
+            if (entityCache.TryGetValue(new Guid(dictionary["id"]), out var entity))
+            {
+                entity.FromAspectDictionary(dictionary);
+            }
         }
 
         private static SurrogateSelector _surrogateSelector;
