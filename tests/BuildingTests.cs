@@ -17,13 +17,6 @@ namespace ZalneLia.Tests
 {
     public class BuildingTests
     {
-        static UIBuildingListItem[] List(ExampleScene scene)
-        {
-            scene.buildList.ShowView(true);
-            Frames(1);
-            return Cells<UIBuildingListItem>(scene.buildList.content);
-        }
-
         static void Click(Component c) => EngineHost.Click(c.GetComponent<Button>());
 
         static void Tap(float x, float y) => EngineHost.Tap(new Vector3(x, y, 0));
@@ -32,7 +25,7 @@ namespace ZalneLia.Tests
 
         static BuildingEntity Buy(ExampleScene s, int card)
         {
-            Click(List(s)[card]);
+            Click(BuildList(s)[card]);
             return All<BuildingEntity>().Last();
         }
 
@@ -44,10 +37,10 @@ namespace ZalneLia.Tests
         public void BuildListShowsBuildableCardsAndBuysWhatCashAllows()
         {
             var scene = ExampleScene.Load();
-            List(scene);
+            BuildList(scene);
             Tap(5, 5);
             Assert.False(scene.buildList.view.activeSelf);
-            var cells = List(scene);
+            var cells = BuildList(scene);
             Assert.Equal(new[] { "Workshop", "Inn", "Park" }, cells.Select(c => c.titleText.text));
             Assert.Equal(("Turns wood into planks", "¥ 100"), (cells[0].descriptionText.text, cells[0].priceText.text));
             Assert.Same(ExampleScene.buildings.cards[0].icon, cells[0].previewImage.sprite);
@@ -68,7 +61,7 @@ namespace ZalneLia.Tests
         {
             var scene = ExampleScene.Load();
             CastController.NumberOfActors = 4;
-            Assert.True(List(scene)[2].greyout.activeSelf);
+            Assert.True(BuildList(scene)[2].greyout.activeSelf);
             CastController.NumberOfActors = 5;
             Assert.Equal("Park", Buy(scene, 2).cardName);
         }

@@ -14,19 +14,12 @@ namespace ZalneLia.Tests
 {
     public class PanelTests
     {
-        static UIBuildingListItem[] Show(ExampleScene scene)
-        {
-            scene.buildList.ShowView(false);
-            Town.Frames(1);
-            return Town.Cells<UIBuildingListItem>(scene.buildList.content);
-        }
-
         [Fact]
         public void TheBuildListShowsBuildableCardsAfreshOnEachShow()
         {
             var scene = ExampleScene.Load();
             scene.buildList.ShowView(false);
-            var cells = Show(scene);
+            var cells = Town.BuildList(scene);
             Assert.Equal(new[] { "Workshop", "Inn", "Park" }, cells.Select(c => c.titleText.text));
             scene.buildList.HideView(false);
             Town.Frames(1);
@@ -41,7 +34,7 @@ namespace ZalneLia.Tests
             scene.personnelList.ShowView(false);
             Town.Frames(1);
             Assert.Equal("On the road", Town.Cells<UIActorCell>(scene.personnelList.content).Single().locationText.text);
-            Assert.Equal("Restores stamina", Show(scene)[1].descriptionText.text);
+            Assert.Equal("Restores stamina", Town.BuildList(scene)[1].descriptionText.text);
             var fountain = Town.Place<SceneryBuilding>(ExampleScene.fountainPrefab, 4, 14);
             scene.buildingPanel.ShowView(false, fountain);
             Assert.Equal("Fountain", scene.buildingPanel.titleText.text);

@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using ZalneLia.Buildings;
+using ZalneLia.Buildings.UI;
 using ZalneLia.Character;
 using ZalneLia.Example;
 
@@ -26,6 +27,16 @@ namespace ZalneLia.Tests
         public static T[] Cells<T>(Transform content) where T : Component
         {
             return content.GetComponentsInChildren<T>();
+        }
+
+        /// <summary>
+        /// Shows the build list and returns its cells after a frame.
+        /// </summary>
+        public static UIBuildingListItem[] BuildList(ExampleScene scene)
+        {
+            scene.buildList.ShowView(true);
+            Frames(1);
+            return Cells<UIBuildingListItem>(scene.buildList.content);
         }
 
         /// <summary>
