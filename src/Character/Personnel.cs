@@ -68,18 +68,18 @@ namespace ZalneLia.Character
 
 			var cards = personnelDeck.cards;
 
-			int faker = names.Length;
+			int nameCount = names.Length;
 
 			System.Random rand = new System.Random();
 
 			for (int i = 0; i < number; i++)
 			{
 				// Draws are independent, so names and cards may repeat.
-				int personFake = rand.Next(0, faker);
-				int cardFake = rand.Next(0, cards.Length);
+				int nameIndex = rand.Next(0, nameCount);
+				int cardIndex = rand.Next(0, cards.Length);
 				// Level ranges 0 to 19; the upper bound is exclusive.
-				int skillFake = rand.Next(0, 20);
-				this._personnel.Add(new Personnel(System.Guid.NewGuid(), cards[cardFake].title, names[personFake], skillFake));
+				int level = rand.Next(0, 20);
+				this._personnel.Add(new Personnel(System.Guid.NewGuid(), cards[cardIndex].title, names[nameIndex], level));
 			}
 		}
 

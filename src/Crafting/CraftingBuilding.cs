@@ -74,10 +74,10 @@ namespace ZalneLia.Crafting
             CharacterEntity transport;
             // The first request is amount * processes.Length * 2. For example, 3 per batch with
             // 2 processes requests 12, then 6.
-            int requestAmount = processes.Length * 2;
+            int batches = processes.Length * 2;
             // Makes up to processes.Length attempts, each two batches smaller, and records only the
             // first transport that received goods.
-            for (int i = requestAmount; i > 0; i -= 2)
+            for (int i = batches; i > 0; i -= 2)
             {
                 int amountReceived = Economy.shared.RequestCommodity(title, deck, amount * i, this, out transport);
                 if (amountReceived > 0)
@@ -196,10 +196,10 @@ namespace ZalneLia.Crafting
             aspects["recipe"] = SerialEssence.Serializer.SerializeObject(recipe);
             // Deliveries are stored as two arrays in the same key order: titles, and transport
             // identifiers.
-            string[] dKeys = _deliveries.Keys.ToArray();
-            string[] dValues = _deliveries.Keys.Select(x => _deliveries[x].Identifier().ToString()).ToArray();
-            aspects["deliveryKeys"] = SerialEssence.Serializer.SerializeObject(dKeys);
-            aspects["deliveryIdentifiers"] = SerialEssence.Serializer.SerializeObject(dValues);
+            string[] deliveryKeys = _deliveries.Keys.ToArray();
+            string[] deliveryIdentifiers = _deliveries.Keys.Select(x => _deliveries[x].Identifier().ToString()).ToArray();
+            aspects["deliveryKeys"] = SerialEssence.Serializer.SerializeObject(deliveryKeys);
+            aspects["deliveryIdentifiers"] = SerialEssence.Serializer.SerializeObject(deliveryIdentifiers);
             aspects["processes"] = SerialEssence.Serializer.SerializeObject(processes);
             return aspects;
         }
@@ -208,13 +208,13 @@ namespace ZalneLia.Crafting
         {
             inventory = (Inventory)Serializer.DeserializeObject(aspectDictionary["inventory"]);
             recipe = (Recipe)Serializer.DeserializeObject(aspectDictionary["recipe"]);
-            string[] dKeys = (string[])Serializer.DeserializeObject(aspectDictionary["deliveryKeys"]);
-            string[] dValues = (string[])Serializer.DeserializeObject(aspectDictionary["deliveryIdentifiers"]);
-            for (int i = 0; i < dKeys.Length; ++i)
+            string[] deliveryKeys = (string[])Serializer.DeserializeObject(aspectDictionary["deliveryKeys"]);
+            string[] deliveryIdentifiers = (string[])Serializer.DeserializeObject(aspectDictionary["deliveryIdentifiers"]);
+            for (int i = 0; i < deliveryKeys.Length; ++i)
             {
                 // Transports are found in entityCache by Guid, so they must be loaded before this
                 // building.
-                _deliveries[dKeys[i]] = (CharacterEntity)SerialEssence.Serializer.entityCache[new System.Guid(dValues[i])];
+                _deliveries[deliveryKeys[i]] = (CharacterEntity)SerialEssence.Serializer.entityCache[new System.Guid(deliveryIdentifiers[i])];
             }
             processes = (RecipeProcess[])Serializer.DeserializeObject(aspectDictionary["processes"]);
             base.FromAspectDictionary(aspectDictionary);

@@ -48,10 +48,10 @@ namespace ZalneLia.SerialEssence
 
         public virtual void FromAspectDictionarySecondPass(Dictionary<string, string> dictionary)
         {
-            string parentIdDisplay;
+            string parentId;
             Eidolon parent;
-            if (dictionary.TryGetValue("transform__parent__id", out parentIdDisplay)
-                && Serializer.entityCache.TryGetValue(new Guid(parentIdDisplay), out parent))
+            if (dictionary.TryGetValue("transform__parent__id", out parentId)
+                && Serializer.entityCache.TryGetValue(new Guid(parentId), out parent))
             {
                 transform.parent = parent.transform;
             }

@@ -34,7 +34,7 @@ namespace ZalneLia.SerialEssence
             SceneManager.sceneLoaded += SceneManagerOnSceneLoaded;
         }
 
-        private void SceneManagerOnSceneLoaded(Scene arg0, LoadSceneMode loadSceneMode)
+        private void SceneManagerOnSceneLoaded(Scene scene, LoadSceneMode loadSceneMode)
         {
             if (shouldAutoload)
             {

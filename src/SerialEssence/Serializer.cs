@@ -45,11 +45,11 @@ namespace ZalneLia.SerialEssence
         private static void ClearEntities()
         {
             var array = CollectEntities();
-            for (int count = 0; count < array.Length; count++)
+            for (int i = 0; i < array.Length; i++)
             {
-                if (!array[count].remainOnLoad)
+                if (!array[i].remainOnLoad)
                 {
-                    UnityEngine.Object.Destroy(array[count].gameObject);
+                    UnityEngine.Object.Destroy(array[i].gameObject);
                 }
             }
         }

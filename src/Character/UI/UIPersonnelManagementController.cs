@@ -49,11 +49,11 @@ namespace ZalneLia.Character.UI
 
         public void Handle(Actor data, GameObject go)
         {
-            UIActorCell personnelCell = go.GetComponent<UIActorCell>();
-            personnelCell.actor = data;
+            UIActorCell actorCell = go.GetComponent<UIActorCell>();
+            actorCell.actor = data;
             // The icon is looked up in the character bank by the actor's deck and card name.
-            personnelCell.icon.sprite = SerialEssence.CardBank<CharacterCard, CharacterDeck, CharacterBank>.Shared[data.cardDeck, data.cardName].icon;
-            personnelCell.button.onClick.AddListener(personnelCell.Fire);
+            actorCell.icon.sprite = SerialEssence.CardBank<CharacterCard, CharacterDeck, CharacterBank>.Shared[data.cardDeck, data.cardName].icon;
+            actorCell.button.onClick.AddListener(actorCell.Fire);
         }
 
         #endregion

@@ -67,9 +67,9 @@ namespace ZalneLia.Crafting.UI
                 }
                 else
                 {
-                    foreach (RecipeItem inputItem in craftingBuilding.recipe.outputItems)
+                    foreach (RecipeItem outputItem in craftingBuilding.recipe.outputItems)
                     {
-                        Commodity commodity = craftingBuilding.inventory[inputItem.title];
+                        Commodity commodity = craftingBuilding.inventory[outputItem.title];
                         yield return commodity;
                     }
                 }
