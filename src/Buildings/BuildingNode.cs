@@ -53,7 +53,7 @@ namespace ZalneLia.Buildings
 				{
 					try
 						{
-							if (grid[cell.x, cell.y] == true)
+							if (grid[cell.x, cell.y])
 							{ return false; }
 						}
 					catch (System.IndexOutOfRangeException)

@@ -77,7 +77,7 @@ namespace ZalneLia.Character
 
 			// Skipped while inside or heading to a rest building, so a resting actor is not
 			// redirected.
-			if (!(this.insideBuilding is Buildings.RestBuilding) && !(this.targetBuilding is RestBuilding))
+			if (!(this.insideBuilding is RestBuilding) && !(this.targetBuilding is RestBuilding))
 			{
 				// resting behaviour
 				if (stamina.current < stamina.Max * regenMargin)
@@ -129,7 +129,6 @@ namespace ZalneLia.Character
 
 		public override Dictionary<string, string> ToAspectDictionary()
 		{
-			// base class does it here
 			Dictionary<string, string> dict = base.ToAspectDictionary();
 
 			dict["givenName"] = this.givenName;
@@ -146,7 +145,6 @@ namespace ZalneLia.Character
 
 		public override void FromAspectDictionary(Dictionary<string, string> aspectDictionary)
 		{
-			// same here
 			base.FromAspectDictionary(aspectDictionary);
 
 			this.givenName = aspectDictionary["givenName"];

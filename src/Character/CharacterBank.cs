@@ -12,20 +12,15 @@ namespace ZalneLia.Character
     /// When false, spawning leaves CastController.NumberOfActors unchanged.
     /// </summary>
     public bool shouldCount = true;
-
-    public CharacterCard() : base(){ }
 	}
 
 	[CreateAssetMenu(fileName = "Deck", menuName = "Decks/Character")]
 	public class CharacterDeck : Deck<CharacterCard>
 	{
-		public CharacterDeck() : base() { }
 	}
 
 	public class CharacterBank : CardBank<CharacterCard, CharacterDeck, CharacterBank>, IEntityBank
 	{
-		public CharacterBank() : base() { }
-
 		/// <summary>
 		/// Looks a card up by deck and card name through the bank indexer.
 		/// </summary>

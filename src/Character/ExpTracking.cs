@@ -17,7 +17,7 @@ namespace ZalneLia.Character
         public int Level
         {
             get
-            { return (int)((float)(exp + growthLevelExp)/(float)(baseLevelExp + growthLevelExp)); }
+            { return (int)((float)(exp + growthLevelExp)/(baseLevelExp + growthLevelExp)); }
             set
             { exp = value * (baseLevelExp + growthLevelExp) - growthLevelExp; }
         }

@@ -26,14 +26,14 @@ namespace ZalneLia.Crafting
         /// </summary>
         public static Commodity BuyCommodity(string title, string deck, int amount)
         {
-            CommodityBank bank = SerialEssence.CardBank<CommodityCard, CommodityDeck, CommodityBank>.Shared;
+            CommodityBank bank = CommodityBank.Shared;
             if (bank == null)
             {
                 Debug.Log("bank is null");
                 return null;
             }
 
-            CommodityCard card = SerialEssence.CardBank<CommodityCard, CommodityDeck, CommodityBank>.Shared[deck, title];
+            CommodityCard card = bank[deck, title];
             int value = card.value * amount;
             if (Finance.StartTransaction(value))
             {
@@ -68,7 +68,7 @@ namespace ZalneLia.Crafting
         {
             get
             {
-                return SerialEssence.CardBank<CommodityCard, CommodityDeck, CommodityBank>.Shared[deck, title];
+                return CommodityBank.Shared[deck, title];
             }
         }
 

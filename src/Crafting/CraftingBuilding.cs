@@ -224,8 +224,7 @@ namespace ZalneLia.Crafting
 
         public override void Select(Vector3 point)
         {
-            UICraftingBuildingController selectedController = UICraftingBuildingController.shared;
-            selectedController.ShowView(true, this);
+            UICraftingBuildingController.shared.ShowView(true, this);
         }
 
         public override void Deselect(Vector3 point)

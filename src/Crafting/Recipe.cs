@@ -86,7 +86,7 @@ namespace ZalneLia.Crafting
         {
             foreach (RecipeItem outputItem in outputItems)
             {
-                CommodityCard card = SerialEssence.CardBank<CommodityCard, CommodityDeck, CommodityBank>.Shared[outputItem.deck, outputItem.title];
+                CommodityCard card = CommodityBank.Shared[outputItem.deck, outputItem.title];
                 Commodity commodity = new Commodity(card.title, outputItem.deck, outputItem.count);
                 inventory.Add(commodity);
             }

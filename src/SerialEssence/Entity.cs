@@ -28,8 +28,6 @@ namespace ZalneLia.SerialEssence
 
         public override Dictionary<string, string> ToAspectDictionary()
         {
-            base.ToAspectDictionary();
-
             var dictionary = base.ToAspectDictionary();
             dictionary["card"] = cardName;
             dictionary["deck"] = cardDeck;

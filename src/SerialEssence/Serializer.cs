@@ -20,8 +20,7 @@ namespace ZalneLia.SerialEssence
         
         private static Eidolon[] CollectEntities()
         {
-            var array = Resources.FindObjectsOfTypeAll<Eidolon>();
-            var result = array.Where(entity =>
+            return Resources.FindObjectsOfTypeAll<Eidolon>().Where(entity =>
             {
                 if (entity.hideFlags != HideFlags.None)
                 {
@@ -38,8 +37,6 @@ namespace ZalneLia.SerialEssence
 
                 return true;
             }).ToArray();
-            
-            return result;
         }
         
         private static void ClearEntities()
@@ -56,9 +53,7 @@ namespace ZalneLia.SerialEssence
         
         private static Dictionary<string, string>[] CollectEntityDictionaries()
         {
-            var array = CollectEntities();
-            var result = array.Select(entity => entity.ToAspectDictionary()).ToArray();
-            return result;
+            return CollectEntities().Select(entity => entity.ToAspectDictionary()).ToArray();
         }
         
         public static void Serialize(string filename)
@@ -187,8 +182,7 @@ namespace ZalneLia.SerialEssence
             {
                 try
                 {
-                    var entityCard = bank.GetEntityCard(deck, card);
-                    return entityCard;
+                    return bank.GetEntityCard(deck, card);
                 }
                 catch (UnknownCardException)
                 {
@@ -280,30 +274,26 @@ namespace ZalneLia.SerialEssence
                 return null;
             }
 
-            string s;
             using (var ms = new MemoryStream())
             {
                 var bf = new BinaryFormatter();
                 bf.SurrogateSelector = GetSelector();
 
                 bf.Serialize(ms, o);
-                s = Convert.ToBase64String(ms.ToArray());
+                return Convert.ToBase64String(ms.ToArray());
             }
-            return s;
         }
 
         public static object DeserializeObject(string str)
         {
             var b = Convert.FromBase64String(str);
 
-            object o;
             using (var ms = new MemoryStream(b))
             {
                 var bf = new BinaryFormatter();
                 bf.SurrogateSelector = GetSelector();
-                o = bf.Deserialize(ms);
+                return bf.Deserialize(ms);
             }
-            return o;
         }
 
         private static SurrogateSelector GetSelector()
@@ -324,7 +314,7 @@ namespace ZalneLia.SerialEssence
                 selector.AddSurrogate(
                     surrogate.Target,
                     new StreamingContext(StreamingContextStates.All),
-                    (ISerializationSurrogate)surrogate);
+                    surrogate);
             }
             _surrogateSelector = selector;
 

@@ -52,7 +52,7 @@ namespace ZalneLia.Character.UI
             UIActorCell actorCell = go.GetComponent<UIActorCell>();
             actorCell.actor = data;
             // The icon is looked up in the character bank by the actor's deck and card name.
-            actorCell.icon.sprite = SerialEssence.CardBank<CharacterCard, CharacterDeck, CharacterBank>.Shared[data.cardDeck, data.cardName].icon;
+            actorCell.icon.sprite = CharacterBank.Shared[data.cardDeck, data.cardName].icon;
             actorCell.button.onClick.AddListener(actorCell.Fire);
         }
 

@@ -30,7 +30,7 @@ namespace ZalneLia.Crafting.UI
 
             titleText.text = commodity.title;
             counterText.text = commodity.count.ToString();
-            commodityIcon.sprite = SerialEssence.CardBank<CommodityCard, CommodityDeck, CommodityBank>.Shared[commodity.deck, commodity.title].icon;
+            commodityIcon.sprite = CommodityBank.Shared[commodity.deck, commodity.title].icon;
             deliveryIcon.enabled = false;
             if (mode == RecipeItemList.BuySellMode.Buy)
             {

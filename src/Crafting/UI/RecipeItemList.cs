@@ -61,16 +61,14 @@ namespace ZalneLia.Crafting.UI
                 {
                     foreach (RecipeItem inputItem in craftingBuilding.recipe.inputItems)
                     {
-                        Commodity commodity = craftingBuilding.inventory[inputItem.title];
-                        yield return commodity;
+                        yield return craftingBuilding.inventory[inputItem.title];
                     }
                 }
                 else
                 {
                     foreach (RecipeItem outputItem in craftingBuilding.recipe.outputItems)
                     {
-                        Commodity commodity = craftingBuilding.inventory[outputItem.title];
-                        yield return commodity;
+                        yield return craftingBuilding.inventory[outputItem.title];
                     }
                 }
             }

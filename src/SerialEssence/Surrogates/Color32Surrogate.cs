@@ -48,8 +48,7 @@ namespace ZalneLia.SerialEssence.Surrogates
             color.g = (byte)info.GetValue("g", typeof(byte));
             color.b = (byte)info.GetValue("b", typeof(byte));
             color.a = (byte)info.GetValue("a", typeof(byte));
-            obj = color;
-            return obj;
+            return color;
         }
 
         public Type Target
